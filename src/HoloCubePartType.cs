@@ -27,5 +27,24 @@ public enum HoloCubePartType
     Edge_BottomBack,
     Edge_BottomFront,
     Edge_BottomLeft,
-    Edge_BottomRight
+    Edge_BottomRight,
+
+    topLeftFront,
+    topRightFront,
+    topFront,
+    bottomFront,
+    topLeft,
+    topRight,
+    bottomRightBack,
+    bottomLeftBack,
+    bottomLeftFront,
+    bottomRightFront,
+    topLeftBack,
+    topRightBack,
+    topLeftBackHalf,
+    bottomLeftBackHalf,
+    topRightFrontHalf,
+    topLeftFrontHalf,
+    bottomLeftFrontHalf,
+    bottomRightFrontHalf
 };

@@ -11,7 +11,7 @@ using SnakeMessages;
 
 namespace SnakeUI
 {
-    using Messenger = Messenger.Messenger;
+    using Messenger = global::Messenger;
     /// <summary>
     /// A gaze or tap button that fills over fillTweenTime and fires ButtonSelected when full, or at
     /// once on a direct gaze input event.

@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 
 namespace SnakeUI
 {
-    using Messenger = Messenger.Messenger;
+    using Messenger = global::Messenger;
     /// <summary>
     /// Counts 3, 2, 1, shows the localized text, then starts the game once the grid reports setup
     /// complete.

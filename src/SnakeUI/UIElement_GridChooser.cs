@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace SnakeUI
 {
-    using Messenger = Messenger.Messenger;
+    using Messenger = global::Messenger;
 
     /// <summary>
     /// Grid size menu; shows itself only for its own menu type and hides for every other.

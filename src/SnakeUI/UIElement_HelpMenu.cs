@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace SnakeUI
 {
-    using Messenger = Messenger.Messenger;
+    using Messenger = global::Messenger;
     /// <summary>
     /// Help menu; opening any other menu type hides this one and disables its colliders.
     /// </summary>

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace SnakeUI
 {
-    using Messenger = Messenger.Messenger;
+    using Messenger = global::Messenger;
     /// <summary>
     /// Shows saved high scores, read from comma-separated player preferences, each time the menu
     /// opens.

@@ -9,7 +9,7 @@ using SnakeMessages;
 
 namespace SnakeUI
 {
-    using Messenger = Messenger.Messenger;
+    using Messenger = global::Messenger;
     /// <summary>
     /// Three-slot initials keyboard that keeps the "PlayerName" player preference in step with the
     /// entered letters.

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace SnakeUI
 {
-    using Messenger = Messenger.Messenger;
+    using Messenger = global::Messenger;
     /// <summary>
     /// Main menu; switches to tap input when opened.
     /// </summary>
