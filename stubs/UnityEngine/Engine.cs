@@ -38,7 +38,7 @@ namespace UnityEngine
         /// <summary>Counts the scenes loaded, so a device can tell a new scene from the last.</summary>
         public static int SceneLoads { get; private set; }
 
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; set; }
 
         public static List<GameObject> SceneObjects => objects.Where(g => !g.destroyed && !g.transform.root.owner.isPrefab).ToList();
 
@@ -468,7 +468,9 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
-        public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
+        public static void LogException(Exception exception) =>
+            Console.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message + Environment.NewLine
+                + (exception.StackTrace ?? string.Empty).Split('\n')[0]);
     }
 
     public static class Application

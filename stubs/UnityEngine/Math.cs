@@ -126,7 +126,7 @@ namespace UnityEngine
             d %= 360.0;
             if (d < 0) d += 360.0;
             if (d > 359.9995) d = 0;
-            return (float)d;
+            return (float)(d + 0.0);
         }
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)

@@ -92,7 +92,7 @@ namespace UnityEngine
                 {
                     float enter = Math.Max(near1, Math.Max(near2, near3)), exit = Math.Min(far1, Math.Min(far2, far3));
                     // A ray that starts inside a box does not hit it, as in the engine.
-                    if (enter <= exit && enter > 0 && enter <= nearest)
+                    if (enter <= exit && enter > 0 && enter < nearest)
                     {
                         nearest = enter;
                         found = true;
