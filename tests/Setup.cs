@@ -11,7 +11,11 @@ static class Fresh
     /// <summary>An empty scene, so no object of another test is left.</summary>
     public static void Scene()
     {
-        if (!added) Engine.AddScene("Empty", () => { });
+        if (!added)
+        {
+            Host.Start(null);
+            Engine.AddScene("Empty", () => { });
+        }
         added = true;
         Engine.LoadScene("Empty");
     }
