@@ -93,4 +93,117 @@ public class SnakeJobTests
         Assert.True(Session.Find("Music").GetComponent<AudioSource>().isPlaying);
         Assert.Equal(0.9f, SnakeMechanics.gameLevel.movementSpeed);
     }
+
+    /// <summary>Looks at the food every tenth of a second until the score reaches the count.</summary>
+    static void EatTo(Session snake, int score)
+    {
+        for (int i = 0; i < 400 && SnakeMechanics.gamePlaying && SnakeMechanics.score < score; i++)
+        {
+            Vector3 food = FoodPool.foodBlock.transform.position;
+            snake.Run($"look {food.x} {food.y} {food.z}", "wait 0.1");
+        }
+    }
+
+    [Fact]
+    public void PlayStepsTowardTheGazeEatsGrowsAndOpensTheNextLevelAcrossAnEdge()
+    {
+        UnityEngine.Random.InitState(2);
+        Session snake = new Session("Snake").Run(Session.PlayGrid5);
+        SnakeMechanics mechanics = Root.GetComponent<SnakeMechanics>();
+        Transform head = mechanics.snake;
+        Assert.Equal(new Vector3(0.4f, 1.2f, 0), head.localPosition);
+        Assert.Single(mechanics.direction_Indicators, indicator => indicator.gameObject.activeSelf);
+        Assert.Single(CubeArrowManager.instance.cubeArrows, arrow => arrow.enabled);
+        Transform food = FoodPool.foodBlock.transform;
+        Assert.Equal(food, BlobShadowManager.instance.blobShadow.parent);
+        Assert.Contains(SnakeMechanics.GetActiveCubeParts()[0].blocks, block => block.block.localPosition == food.localPosition);
+        Assert.DoesNotContain(mechanics.snakeTail.Append(head), part => part.localPosition == food.localPosition);
+
+        EatTo(snake, 1);
+        Assert.Equal(4, mechanics.snakeTail.Count);
+        Assert.Equal(80, Session.Find("PS_FoodEat").GetComponent<ParticleSystem>().particleCount);
+        Assert.NotEqual(food.localPosition, head.localPosition);
+        Assert.Equal(0, SnakeMechanics.gameLevelIndex);
+
+        EatTo(snake, 3);
+        Assert.Equal(1, SnakeMechanics.gameLevelIndex);
+        Assert.Equal(0.76f, SnakeMechanics.gameLevel.movementSpeed);
+        Assert.Equal(new[] { CubePartID.Front, CubePartID.Top, CubePartID.FrontTop }, SnakeMechanics.GetActiveCubeParts().Select(p => p.partID));
+        Assert.Equal(1.02f, Session.Find("Music").GetComponent<AudioSource>().pitch, 3);
+        Assert.Equal(6, mechanics.snakeTail.Count);
+
+        for (int i = 0; i < 80 && SnakeMechanics.gamePlaying && head.localPosition.z < 1.1f; i++)
+        {
+            snake.Run($"look {head.position.x} 1.2 -1.2", "wait 0.1");
+        }
+        snake.Run("wait 1");
+        Assert.True(SnakeMechanics.gamePlaying);
+        Assert.Equal(1.2f, head.localPosition.z, 3);
+        Assert.True(head.localPosition.y < 1f);
+    }
+
+    [Fact]
+    public void HittingAClosedEdgeEndsTheGameWithItsEffectsAndOpensTheKeyboard()
+    {
+        Session snake = new Session("Snake").Run(Session.PlayGrid5).Run("wait 2");
+        Assert.False(SnakeMechanics.gamePlaying);
+        Assert.Contains("GAME OVER!", snake.Output);
+        Assert.Equal(1.2f, Root.GetComponent<SnakeMechanics>().snake.localPosition.x, 3);
+        Assert.False(Session.Find("Music").GetComponent<AudioSource>().isPlaying);
+        Assert.Equal("SnakeDie", Session.Find("SnakeAudio").GetComponent<AudioSource>().lastClip.name);
+        Assert.Equal(50, Session.Find("PS_BiteFence").GetComponent<ParticleSystem>().particleCount);
+        snake.Run("wait 1.5");
+        Assert.Equal(50 * 4, Session.Find("PS_SnakeDeath").GetComponent<ParticleSystem>().particleCount);
+        Assert.NotNull(Session.Find("Menu_Keyboard"));
+        Assert.Contains("Analytics event: 0", snake.Output);
+    }
+
+    /// <summary>Puts the last tail segment on the head, and waits for the game's end.</summary>
+    static void BiteTail(Session snake)
+    {
+        SnakeMechanics mechanics = Root.GetComponent<SnakeMechanics>();
+        mechanics.snakeTail.Last().localPosition = mechanics.snake.localPosition;
+        snake.Run("wait 2");
+    }
+
+    [Fact]
+    public void BitingTheTailEndsTheGameAndWithoutATopFiveScoreOpensTheRestartMenu()
+    {
+        System.IO.File.WriteAllText(Session.PrefsFile, "Scores\t9,8,7,6,5,\nNames\tAAA,BBB,CCC,DDD,EEE,\n");
+        Session snake = new Session("Snake", keepScores: true).Run(Session.PlayGrid5);
+        SnakeMechanics mechanics = Root.GetComponent<SnakeMechanics>();
+        BiteTail(snake);
+        Assert.False(SnakeMechanics.gamePlaying);
+        Assert.Contains("GAME OVER!", snake.Output);
+        Assert.NotNull(Session.Find("Menu_Restart"));
+        Assert.Null(Session.Find("Menu_Keyboard"));
+    }
+
+    static readonly string[] EnterAC = { "look Key_A", "wait 1.2", "look Key_B", "wait 1.2", "look Key_BackSpace", "wait 1.2", "look Key_C", "wait 1.2" };
+
+    [Fact]
+    public void HighScoresTakeInitialsAndKeepASortedTableThatKeyAWipes()
+    {
+        UnityEngine.Random.InitState(2);
+        Session snake = new Session("Snake").Run(Session.PlayGrid5);
+        EatTo(snake, 1);
+        BiteTail(snake);
+        Assert.NotNull(Session.Find("Menu_Keyboard"));
+        snake.Run(EnterAC);
+        Assert.Equal(new[] { "A", "C", "" }, Enumerable.Range(1, 3).Select(i => Session.Find("Initial_" + i).GetComponent<Text>().text));
+        snake.Run("look Key_OK", "wait 1.2");
+        Assert.NotNull(Session.Find("Menu_HighScores"));
+        Assert.Equal("AC", Session.Find("Score_Name_1").GetComponent<Text>().text);
+        Assert.Equal("1", Session.Find("Score_Value_1").GetComponent<Text>().text);
+
+        snake.Run("look Button_ScoresRestart", "wait 1.2", "look 0.8 0 -1.2", "wait 7");
+        Assert.NotNull(Session.Find("Menu_Keyboard"));
+        snake.Run("look Key_Z", "wait 1.2", "look Key_OK", "wait 1.2");
+        Assert.Equal("Z", Session.Find("Score_Name_2").GetComponent<Text>().text);
+        Assert.Equal("0", Session.Find("Score_Value_2").GetComponent<Text>().text);
+        Assert.Contains("Scores\t1,0,", System.IO.File.ReadAllText(Session.PrefsFile));
+
+        snake.Run("key A");
+        Assert.DoesNotContain("Scores", System.IO.File.ReadAllText(Session.PrefsFile));
+    }
 }
