@@ -79,7 +79,6 @@ namespace SnakeUI
                     // Only the last character of the name is parsed, so grid sizes are single
                     // digits: "Grid_5" gives 5, "Grid_10" gives 0.
                     gridSize = int.Parse(transform.name[transform.name.Length - 1].ToString());
-                    MergeManager.instance.SetDifficultyString(gridSize);
                     break;
                 default:
                     break;
@@ -151,6 +150,7 @@ namespace SnakeUI
 
             if (buttonType == ButtonType.GridSetup)
             {
+                MergeManager.instance.SetDifficultyString(gridSize);
                 // Grid setup is ignored while a countdown runs, so a second press cannot restart
                 // the round.
                 if(!UIElement_Countdown.countingDown)
