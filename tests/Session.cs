@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// A run of the start: a scene loaded by the example's host and typed commands, with what the game
-/// printed. Static game state from an earlier test is cleared first, as a new run of the program
+/// printed. Random numbers are seeded, and static game state from an earlier test is cleared first, as a new run of the program
 /// would have it, and PlayerPrefs go to a file of the test's own.
 /// </summary>
 class Session
@@ -22,8 +22,9 @@ class Session
 
     readonly StringWriter output = new StringWriter();
 
-    public Session(string scene, bool keepScores = false)
+    public Session(string scene, bool keepScores = false, int seed = 0)
     {
+        UnityEngine.Random.InitState(seed);
         Environment.SetEnvironmentVariable("PLAYERPREFS", PrefsFile);
         if (!keepScores) File.Delete(PrefsFile);
         SnakeMechanics.gamePlaying = false;

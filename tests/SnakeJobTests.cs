@@ -1,4 +1,5 @@
 using System.Linq;
+using DG.Tweening;
 using Snake;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -107,8 +108,7 @@ public class SnakeJobTests
     [Fact]
     public void PlayStepsTowardTheGazeEatsGrowsAndOpensTheNextLevelAcrossAnEdge()
     {
-        UnityEngine.Random.InitState(2);
-        Session snake = new Session("Snake").Run(Session.PlayGrid5);
+        Session snake = new Session("Snake", seed: 2).Run(Session.PlayGrid5);
         SnakeMechanics mechanics = Root.GetComponent<SnakeMechanics>();
         Transform head = mechanics.snake;
         Assert.Equal(new Vector3(0.4f, 1.2f, 0), head.localPosition);
@@ -153,7 +153,7 @@ public class SnakeJobTests
         Assert.Equal("SnakeDie", Session.Find("SnakeAudio").GetComponent<AudioSource>().lastClip.name);
         Assert.Equal(50, Session.Find("PS_BiteFence").GetComponent<ParticleSystem>().particleCount);
         snake.Run("wait 1.5");
-        Assert.Equal(50 * 4, Session.Find("PS_SnakeDeath").GetComponent<ParticleSystem>().particleCount);
+        Assert.Equal(50 * (1 + Root.GetComponent<SnakeMechanics>().snakeTail.Count), Session.Find("PS_SnakeDeath").GetComponent<ParticleSystem>().particleCount);
         Assert.NotNull(Session.Find("Menu_Keyboard"));
         Assert.Contains("Analytics event: 0", snake.Output);
     }
@@ -184,8 +184,7 @@ public class SnakeJobTests
     [Fact]
     public void HighScoresTakeInitialsAndKeepASortedTableThatKeyAWipes()
     {
-        UnityEngine.Random.InitState(2);
-        Session snake = new Session("Snake").Run(Session.PlayGrid5);
+        Session snake = new Session("Snake", seed: 2).Run(Session.PlayGrid5);
         EatTo(snake, 1);
         BiteTail(snake);
         Assert.NotNull(Session.Find("Menu_Keyboard"));
@@ -205,5 +204,73 @@ public class SnakeJobTests
 
         snake.Run("key A");
         Assert.DoesNotContain("Scores", System.IO.File.ReadAllText(Session.PrefsFile));
+    }
+
+    [Fact]
+    public void RestartPlaysAgainOnTheSameGridAndTheGridChooserBuildsSevenBySeven()
+    {
+        Session snake = new Session("Snake").Run(Session.PlayGrid5).Run("wait 4");
+        SnakeMechanics mechanics = Root.GetComponent<SnakeMechanics>();
+        Transform firstBlock = mechanics.cubeParts[0].blocks[0].block;
+        snake.Run("look Key_OK", "wait 1.2", "look Button_ScoresRestart", "wait 1.2", "look 0.8 0 -1.2", "wait 1");
+        Assert.Equal("2", Session.Find("Countdown_Text").GetComponent<Text>().text);
+        snake.Run("wait 4");
+        Assert.True(SnakeMechanics.gamePlaying);
+        Assert.Same(firstBlock, mechanics.cubeParts[0].blocks[0].block);
+
+        snake.Run("wait 3", "look Key_OK", "wait 1.2", "look Button_ScoresMain", "wait 1.2", "look Button_Play", "wait 1.2", "look Grid_7", "wait 1.2");
+        Assert.Equal(7, mechanics.gridSize);
+        snake.Run("wait 0.1");
+        Assert.Equal(49, mechanics.cubePartsParent.GetChild(0).childCount - 1);
+        Assert.Equal(7, mechanics.cubePartsParent.GetChild(6).childCount - 2);
+    }
+
+    [Fact]
+    public void LosingTheCubePausesGameTimeAndMusicAndFindingItResumes()
+    {
+        Session snake = new Session("Snake").Run("tap", "found", "wait 0.2", "look Button_Help", "wait 0.5");
+        Image fill = Session.Find("Button_Help").GetComponentInChildren<Image>();
+        Assert.True(fill.fillAmount > 0);
+        snake.Run("lost");
+        Assert.Equal(0f, fill.fillAmount);
+        snake.Run("found", "look Button_Play", "wait 1.2", "look Grid_5", "wait 1.2", "look 0.8 0 -1.2", "wait 4.4");
+        Transform head = Root.GetComponent<SnakeMechanics>().snake;
+        AudioSource music = Session.Find("Music").GetComponent<AudioSource>();
+        snake.Run("lost");
+        Vector3 stopped = head.localPosition;
+        snake.Run("wait 2");
+        Assert.Equal(stopped, head.localPosition);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(music.isPlaying);
+        snake.Run("found", "wait 1");
+        Assert.NotEqual(stopped, head.localPosition);
+        Assert.True(music.isPlaying);
+    }
+
+    [Fact]
+    public void KeySStartsAGameOnGridFiveAndKeyIMakesThePlatformGlow()
+    {
+        Session snake = new Session("Snake").Run("tap", "found", "wait 0.2", "look 0.8 0 -1.2", "key S");
+        SnakeMechanics mechanics = Root.GetComponent<SnakeMechanics>();
+        Assert.Equal(5, mechanics.gridSize);
+        Assert.NotNull(SnakeMechanics.gameLevel);
+        Assert.NotNull(FoodPool.foodBlock);
+        PlatformBlock platform = mechanics.platformParts[0].blocks[0];
+        Tween glow = platform.tweener;
+        snake.Run("key I");
+        Assert.NotSame(glow, platform.tweener);
+    }
+
+    [Fact]
+    public void CameraGetsTheXRayShaderTheVirtualButtonLogsAndAnalyticsReportStartAndEnd()
+    {
+        Session snake = new Session("Snake").Run("wait 0.1", "press", "release");
+        Camera camera = Session.Find("ARCamera").GetComponent<Camera>();
+        Assert.Equal("XRay", camera.replacementShader.name);
+        Assert.Equal("XRay", camera.replacementTag);
+        Assert.Contains("Button Pressed" + System.Environment.NewLine + "Button Released", snake.Output);
+        snake.Run(Session.PlayGrid5).Run("wait 3");
+        Assert.Contains("Analytics event: Hard", snake.Output);
+        Assert.Contains("Analytics event: 0", snake.Output);
     }
 }
