@@ -112,7 +112,7 @@ public static class Host
             if (g.GetComponent<AudioSource>() is AudioSource audio)
             {
                 shown.Append(" audio " + (audio.isPlaying ? "playing" : "stopped") + " pitch " + audio.pitch.ToString("F2", CultureInfo.InvariantCulture));
-                if (audio.lastClip != null) shown.Append(" last " + audio.lastClip.name);
+                if (audio.played.Count > 0) shown.Append(" played " + string.Join(", ", audio.played.Skip(audio.played.Count - 3).Select(clip => clip?.name)));
             }
             if (g.GetComponent<ParticleSystem>() is ParticleSystem particles) shown.Append(" particles " + particles.particleCount);
             if (g.GetComponent<Renderer>() is Renderer renderer && renderer.sharedMaterial != null)

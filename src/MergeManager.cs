@@ -37,6 +37,7 @@ public class MergeManager : MonoBehaviour
     }
     void DeactivateGameRoot(bool dummy2)
     {
+        snakeGameRoot.SetActive(false);
     }
 
     /// <summary>

@@ -150,7 +150,7 @@ public class SnakeJobTests
         Assert.Contains("GAME OVER!", snake.Output);
         Assert.Equal(1.2f, Root.GetComponent<SnakeMechanics>().snake.localPosition.x, 3);
         Assert.False(Session.Find("Music").GetComponent<AudioSource>().isPlaying);
-        Assert.Equal("SnakeDie", Session.Find("SnakeAudio").GetComponent<AudioSource>().lastClip.name);
+        Assert.Equal("SnakeDie", Session.Find("SnakeAudio").GetComponent<AudioSource>().played.Last().name);
         Assert.Equal(50, Session.Find("PS_BiteFence").GetComponent<ParticleSystem>().particleCount);
         snake.Run("wait 1.5");
         Assert.Equal(50 * (1 + Root.GetComponent<SnakeMechanics>().snakeTail.Count), Session.Find("PS_SnakeDeath").GetComponent<ParticleSystem>().particleCount);

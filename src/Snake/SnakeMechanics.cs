@@ -634,6 +634,11 @@ namespace Snake {
         }
 
         private void CubeBlock_HighlightLastOccupied() {
+            foreach( CubePart cubePart in cubeParts ) {
+                foreach( CubeBlock block in cubePart.blocks ) {
+                    block.block.GetComponent<Renderer>().material = block == lastOccupied_CubeBlock ? highlightMaterial : block.isEdge ? edgeMaterial : normalMaterial;
+                }
+            }
         }
 
         public static List<CubePart> GetActiveCubeParts() {
@@ -679,6 +684,7 @@ namespace Snake {
             } );
 
             portalPoint = portalPoint001;
+            portalWait_Routine = null;
 
             SetUp_CubeFaces();
 
@@ -877,6 +883,9 @@ namespace Snake {
 
         public void NextLevel() {
             SetGameLevel();
+            if( gameLevel.hasPortals && portalWait_Routine == null ) {
+                PortalWaitTrigger();
+            }
             foreach( CubePart cubePart in cubeParts ) {
                 cubePart.active = false;
                 ActivateBarrier( true, cubePart );
@@ -1048,6 +1057,7 @@ namespace Snake {
         public void MelmeRaFound() {
             if( initialRecognition ) {
                 initialRecognition = false;
+                pSys_CubeRecognised.Emit( 300 );
             }
             PauseGame( false );
         }
@@ -1400,6 +1410,9 @@ namespace Snake {
                 Messenger.SystemMessenger.Send<ISnake_GameEvents_MessageTarget>( new BaseEventData( EventSystem.current ), ( x, y ) => {
                     x.NextLevel();
                 } );
+                Messenger.SystemMessenger.Send<ISnake_Environment_MessageTarget>( new BaseEventData( EventSystem.current ), ( x, y ) => {
+                    x.SnakeEvent( SnakeEventType.Level );
+                } );
             }
             CornerCubeManager.instance.CheckCubeActiveStates();
         }
@@ -1447,6 +1460,9 @@ namespace Snake {
                 else if( trigger.name.ToLower().Contains( "portal" ) ) {
                     Messenger.SystemMessenger.Send<ISnake_Portal_MessageTarget>( new BaseEventData( EventSystem.current ), ( x, y ) => {
                         x.PortalWarpTrigger( trigger );
+                    } );
+                    Messenger.SystemMessenger.Send<ISnake_Environment_MessageTarget>( new BaseEventData( EventSystem.current ), ( x, y ) => {
+                        x.SnakeEvent( SnakeEventType.Warp );
                     } );
                 }
             }

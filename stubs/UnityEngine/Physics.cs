@@ -126,6 +126,7 @@ namespace UnityEngine
             List<BoxCollider> colliders = Colliders();
             List<BoxCollider> listeners = colliders.Where(Listens).ToList();
             HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
+            List<(BoxCollider, BoxCollider)> started = new List<(BoxCollider, BoxCollider)>();
             Dictionary<BoxCollider, Vector3[]> corners = new Dictionary<BoxCollider, Vector3[]>();
             Vector3[] CornersOf(BoxCollider c) => corners.TryGetValue(c, out Vector3[] found) ? found : corners[c] = c.Corners();
             foreach (BoxCollider listener in listeners)
@@ -133,13 +134,11 @@ namespace UnityEngine
                 foreach (BoxCollider other in colliders)
                 {
                     if (ReferenceEquals(other.gameObject, listener.gameObject) || !(listener.isTrigger || other.isTrigger)) continue;
-                    (BoxCollider, BoxCollider) pair = listener.GetHashCode() < other.GetHashCode() ? (listener, other) : (other, listener);
-                    if (now.Contains(pair) || !Overlap(CornersOf(listener), CornersOf(other))) continue;
-                    now.Add(pair);
+                    if (now.Contains((other, listener)) || !Overlap(CornersOf(listener), CornersOf(other))) continue;
+                    now.Add((listener, other));
+                    if (!touching.Contains((listener, other)) && !touching.Contains((other, listener))) started.Add((listener, other));
                 }
             }
-            HashSet<(BoxCollider, BoxCollider)> started = new HashSet<(BoxCollider, BoxCollider)>(now);
-            started.ExceptWith(touching);
             touching = now;
             foreach ((BoxCollider a, BoxCollider b) in started)
             {

@@ -101,18 +101,18 @@ namespace UnityEngine
         public float pitch = 1f;
         public bool isPlaying { get; private set; }
 
-        /// <summary>The last clip played, by Play or PlayOneShot.</summary>
-        public AudioClip lastClip { get; private set; }
+        /// <summary>The clips played so far, by Play or PlayOneShot, the last one last.</summary>
+        public List<AudioClip> played { get; } = new List<AudioClip>();
 
         public void Play()
         {
             isPlaying = true;
             paused = false;
-            lastClip = clip;
+            played.Add(clip);
         }
 
-        public void PlayOneShot(AudioClip clip) => lastClip = clip;
-        public void PlayOneShot(AudioClip clip, float volumeScale) => lastClip = clip;
+        public void PlayOneShot(AudioClip clip) => played.Add(clip);
+        public void PlayOneShot(AudioClip clip, float volumeScale) => played.Add(clip);
 
         public void Stop()
         {
