@@ -30,6 +30,10 @@ namespace UnityEngine
         static int frame;
         static int? pendingScene;
 
+        // Scaled time in double precision, so waits end on the same frame however long the run.
+        static double now;
+        const double Tolerance = 1e-6;
+
         internal static Scene activeScene;
 
         /// <summary>Runs each frame after Update, coroutines and Invoke: tweens and devices.</summary>
@@ -92,7 +96,8 @@ namespace UnityEngine
         {
             frame++;
             Time.deltaTime = Time.timeScale / FramesPerSecond;
-            Time.time += Time.deltaTime;
+            now += (double)Time.timeScale / FramesPerSecond;
+            Time.time = (float)now;
 
             foreach (MonoBehaviour behaviour in behaviours.ToArray())
             {
@@ -346,14 +351,14 @@ namespace UnityEngine
                 Debug.LogException(e);
                 return;
             }
-            coroutine.resumeAt = coroutine.routine.Current is WaitForSeconds wait ? Time.time + wait.seconds : float.NegativeInfinity;
+            coroutine.resumeAt = coroutine.routine.Current is WaitForSeconds wait ? now + wait.seconds : double.NegativeInfinity;
         }
 
         static void RunCoroutines()
         {
             foreach (Coroutine coroutine in coroutines.ToArray())
             {
-                if (!coroutine.done && coroutine.frame < frame && Time.time >= coroutine.resumeAt) Step(coroutine);
+                if (!coroutine.done && coroutine.frame < frame && now + Tolerance >= coroutine.resumeAt) Step(coroutine);
             }
             coroutines.RemoveAll(c => c.done);
         }
@@ -375,11 +380,12 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float time, repeatRate;
+            public double time;
+            public float repeatRate;
         }
 
         internal static void InvokeRepeating(MonoBehaviour owner, string method, float time, float repeatRate) =>
-            invocations.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeatRate = repeatRate });
+            invocations.Add(new Invocation { owner = owner, method = method, time = now + time, repeatRate = repeatRate });
 
         internal static void CancelInvoke(MonoBehaviour owner, string method) =>
             invocations.RemoveAll(i => ReferenceEquals(i.owner, owner) && i.method == method);
@@ -392,7 +398,7 @@ namespace UnityEngine
                 {
                     invocations.Remove(invocation);
                 }
-                else if (Time.time >= invocation.time && invocations.Contains(invocation))
+                else if (now + Tolerance >= invocation.time && invocations.Contains(invocation))
                 {
                     invocation.time += invocation.repeatRate;
                     Call(invocation.owner, invocation.method);
@@ -407,7 +413,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal float resumeAt;
+        internal double resumeAt;
         internal int frame;
         internal bool done;
     }
