@@ -594,6 +594,8 @@ public class ExternalSnake : MonoBehaviour
 			snake_Tail.RemoveAt(snake_Tail.Count - 1);
 		}
 
+		UpdateArena();
+
 
 
 
@@ -822,8 +824,8 @@ public class ExternalSnake : MonoBehaviour
 		//::--> Snake Platform Change
 		cubePlatform_ColourIndex = cubePlatform_Colours.IndexOf(cubePlatform.GetComponent<Renderer>().material.color);
 		cubePlatform_ColourIndex++;
-		// The index wraps once it reaches Count - 1. With four colours it cycles 0, 1, 2.
-		if (cubePlatform_ColourIndex >= cubePlatform_Colours.Count - 1)
+		// The index wraps once it passes the last colour, so every colour is used in turn.
+		if (cubePlatform_ColourIndex >= cubePlatform_Colours.Count)
 		{
 			cubePlatform_ColourIndex = 0;
 		}
