@@ -22,6 +22,7 @@ public static class Host
             Engine.AddScene("Vuforia-1-About", TitleScenes.About);
             Engine.AddScene("Vuforia-2-Loading", TitleScenes.Loading);
             Engine.AddScene("Snake", SnakeScene.Build);
+            Engine.AddScene("ExternalSnake", ExternalSnakeScene.Build);
             registered = true;
         }
         Engine.QuitRequested = false;

@@ -196,6 +196,7 @@ public static class SnakeScene
         foreach (Transform portal in new[] { mechanics.portalPoint001, mechanics.portalPoint002 })
         {
             Make.Box(portal.gameObject, true);
+            portal.localScale = Vector3.one * 0.2f;
             portal.gameObject.SetActive(false);
         }
 
