@@ -23,6 +23,7 @@ public static class Host
             Engine.AddScene("Vuforia-2-Loading", TitleScenes.Loading);
             Engine.AddScene("Snake", SnakeScene.Build);
             Engine.AddScene("ExternalSnake", ExternalSnakeScene.Build);
+            Engine.AddScene("InvertedSnake", InvertedSnakeScene.Build);
             registered = true;
         }
         Engine.QuitRequested = false;
