@@ -97,7 +97,7 @@ public class GazeCaster : MonoBehaviour
 
     public static GazeCaster instance;
 
-    public GazeModeEnum gazeMode { get; private set; } = GazeModeEnum.tapOnly;
+    GazeModeEnum gazeMode = GazeModeEnum.tapOnly;
 
     void Awake()
     {

@@ -37,10 +37,10 @@ namespace UnityEngine
         internal static Scene activeScene;
 
         /// <summary>Runs each frame after Update, coroutines and Invoke: tweens and devices.</summary>
-        public static event Action FrameEnded;
+        internal static event Action FrameEnded;
 
         /// <summary>Counts the scenes loaded, so a device can tell a new scene from the last.</summary>
-        public static int SceneLoads { get; private set; }
+        internal static int SceneLoads { get; private set; }
 
         public static bool QuitRequested { get; set; }
 
