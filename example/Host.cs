@@ -120,6 +120,7 @@ public static class Host
             if (g.GetComponent<Renderer>() is Renderer renderer && renderer.sharedMaterial != null)
             {
                 shown.Append((renderer.enabled ? " shown " : " hidden ") + renderer.sharedMaterial.name + " " + renderer.sharedMaterial.color);
+                if (renderer.sharedMaterial.IsKeywordEnabled("_EMISSION")) shown.Append(" emission " + renderer.sharedMaterial.GetColor("_EmissionColor"));
             }
             if (g.GetComponent<Camera>() is Camera camera && camera.replacementShader != null)
             {

@@ -38,6 +38,7 @@ namespace UnityEngine
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : Color.black;
         public void SetColor(string name, Color value) => colors[name] = value;
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
+        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
     }
 
     public class Renderer : Component
