@@ -257,7 +257,7 @@ public static class SnakeScene
         Transform main = Menu<UIElement_MainMenu>(ui, "Main", MenuType.Main, true);
         Button(main, "Button_Play", ButtonType.GridMenu, -2, 2, 1);
         Button(main, "Button_Help", ButtonType.Help, 0, 2, 1);
-        Button(main, "Button_HighScores", ButtonType.HighScores, 2, 2, 1);
+        Button(main, "Button_HighScores", ButtonType.HighScoresMain, 2, 2, 1);
 
         Transform help = Menu<UIElement_HelpMenu>(ui, "Help", MenuType.Help, false);
         Make.Text("Help_Text", help, new Vector3(0, 0, 2.5f), "Look at a block of the cube to steer the snake to it.");
@@ -279,18 +279,10 @@ public static class SnakeScene
         Button(restart, "Button_Restart", ButtonType.Restart, -1, 1.5f, 1);
         Button(restart, "Button_RestartMain", ButtonType.MainMenu, 1, 1.5f, 1);
 
-        UIElement_Highscores highScores = null;
-        Transform table = Menu<UIElement_Highscores>(ui, "HighScores", MenuType.HighScores, false, h => highScores = h);
-        for (int i = 1; i <= 5; i++)
-        {
-            highScores.highScorePairs.Add(new HighScorePair
-            {
-                name = Make.Text("Score_Name_" + i, table, new Vector3(-0.6f, 0, 4 - 0.5f * i), ""),
-                score = Make.Text("Score_Value_" + i, table, new Vector3(0.6f, 0, 4 - 0.5f * i), "")
-            });
-        }
+        Transform table = ScoreTable(ui, "HighScores", MenuType.HighScores, "Score_");
         Button(table, "Button_ScoresRestart", ButtonType.Restart, -3.5f, 2.5f, 1);
         Button(table, "Button_ScoresMain", ButtonType.MainMenu, 3.5f, 2.5f, 1);
+        Button(ScoreTable(ui, "HighScoresMain", MenuType.HighScoresMain, "MainScore_"), "Button_ScoresBack", ButtonType.MainMenu, -3.5f, 1.5f, 1);
 
         UIElement_HighScoresKeyboard keyboard = null;
         Transform keys = Menu<UIElement_HighScoresKeyboard>(ui, "Keyboard", MenuType.HighScoresKeyboard, false, k => keyboard = k);
@@ -300,6 +292,22 @@ public static class SnakeScene
         {
             Button(keys, "Key_" + names[i], names[i] == "OK" ? ButtonType.SaveHighScore : ButtonType.Keyboard, -3 + i % 7, 4.5f - 0.5f * (i / 7), 0.9f);
         }
+    }
+
+    /// <summary>A high-score table of five rows of name and score.</summary>
+    static Transform ScoreTable(Transform ui, string name, MenuType type, string rows)
+    {
+        UIElement_Highscores highScores = null;
+        Transform table = Menu<UIElement_Highscores>(ui, name, type, false, h => highScores = h);
+        for (int i = 1; i <= 5; i++)
+        {
+            highScores.highScorePairs.Add(new HighScorePair
+            {
+                name = Make.Text(rows + "Name_" + i, table, new Vector3(-0.6f, 0, 4 - 0.5f * i), ""),
+                score = Make.Text(rows + "Value_" + i, table, new Vector3(0.6f, 0, 4 - 0.5f * i), "")
+            });
+        }
+        return table;
     }
 
     /// <summary>A menu: its component stays active and shows or hides the content child.</summary>

@@ -71,7 +71,9 @@ public class SnakeJobTests
         snake.Run("look Button_HelpBack", "wait 0.1", "tap");
         Assert.NotNull(Session.Find("Menu_Main"));
         snake.Run("look Button_HighScores", "wait 1.2");
-        Assert.NotNull(Session.Find("Menu_HighScores"));
+        Assert.NotNull(Session.Find("Menu_HighScoresMain"));
+        snake.Run("look Button_ScoresBack", "wait 1.2");
+        Assert.NotNull(Session.Find("Menu_Main"));
     }
 
     [Fact]
