@@ -169,7 +169,8 @@ public static class SnakeScene
     {
         GameObject head = Make.Object("Snake_Head", environment);
         head.AddComponent<Snake.Snake>();
-        Make.Box(head, true);
+        // Smaller than a cell, so only the cell that the head steps into counts.
+        Make.Box(head, true).size = Vector3.one * 0.8f;
         Make.Object("HeadAttachment", head.transform);
         mechanics.snake = head.transform;
         mechanics.direction_Indicators = new List<Transform>
