@@ -14,7 +14,10 @@ public static class Host
 {
     static bool registered;
 
-    /// <summary>Registers the scenes once and loads SCENE, or the first in build order.</summary>
+    /// <summary>
+    /// Registers the scenes once, loads SCENE, or the first in build order, and runs its first
+    /// frame, so its Awake and Start have run before the first command, as in the engine.
+    /// </summary>
     public static void Start(string scene)
     {
         if (!registered)
@@ -28,6 +31,7 @@ public static class Host
         }
         Engine.QuitRequested = false;
         Engine.LoadScene(scene ?? Engine.SceneNames.First());
+        Engine.Frame();
     }
 
     /// <summary>Runs one command line; what fails is said and the run goes on.</summary>

@@ -12,7 +12,7 @@ public class ExternalSnakeTests
 
     /// <summary>The cube found, the instructions shown, GameStarter looked at until the game starts.</summary>
     static Session Started(params string[] before) =>
-        new Session("ExternalSnake").Run(before).Run("wait 0.1", "found", "wait 1.5", "look GameStarter", "wait 3.1");
+        new Session("ExternalSnake").Run(before).Run("found", "wait 1.5", "look GameStarter", "wait 3.1");
 
     /// <summary>Puts the food on the cell the head steps to next, and waits for that step.</summary>
     static void FeedNext(Session session)
@@ -24,7 +24,7 @@ public class ExternalSnakeTests
     [Fact]
     public void FindingTheCubePlaysTheIntroAndShowsTheInstructionsOnTheNearestFace()
     {
-        Session external = new Session("ExternalSnake").Run("camera 6 0.5 0", "wait 0.1", "found", "wait 0.1");
+        Session external = new Session("ExternalSnake").Run("camera 6 0.5 0", "found", "wait 0.1");
         Assert.Equal(300, Session.Find("PS_CubeStart").GetComponent<ParticleSystem>().particleCount);
         Assert.Equal("StartGame", Session.Find("GameMechanics").GetComponent<AudioSource>().played.Single().name);
         Assert.Null(Session.Find("Instructions"));
@@ -37,7 +37,7 @@ public class ExternalSnakeTests
     [Fact]
     public void LookingAtGameStarterCountsDownAndStartsAndLookingAwayResets()
     {
-        Session external = new Session("ExternalSnake").Run("wait 0.1", "found", "wait 1.5", "look GameStarter", "wait 1");
+        Session external = new Session("ExternalSnake").Run("found", "wait 1.5", "look GameStarter", "wait 1");
         Text counter = Session.Find("StartCounter").GetComponent<Text>();
         Assert.Equal("2", counter.text);
         external.Run("look 0 5 0", "wait 0.1");
@@ -51,7 +51,7 @@ public class ExternalSnakeTests
         Assert.Null(Session.Find("GameMechanics"));
         Assert.Equal(400, Session.Find("PS_CubeMain").GetComponent<ParticleSystem>().particleCount);
 
-        Session spaced = new Session("ExternalSnake").Run("wait 0.1", "key Space");
+        Session spaced = new Session("ExternalSnake").Run("key Space");
         Assert.Contains("GAME STARTING", spaced.Output);
         Assert.NotNull(Session.Find("SnakeHead"));
     }

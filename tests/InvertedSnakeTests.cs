@@ -15,10 +15,10 @@ public class InvertedSnakeTests
     [InlineData("camera 0 -3 -3", 0, -0.2501f)]
     public void EachDiagonalViewStepsTheSnakeItsWay(string view, float x, float z)
     {
-        Session inverted = new Session("InvertedSnake").Run(view, "found", "wait 1");
+        Session inverted = new Session("InvertedSnake").Run(view, "found", "wait 0.9");
         Vector3 start = Head.localPosition;
         Assert.Equal(new Vector3(x, 0, z), Snake.direction);
-        inverted.Run("wait 0.1");
+        inverted.Run("wait 0.2");
         Assert.Equal(start + new Vector3(x, 0, z), Head.localPosition);
         inverted.Run("wait 2.8");
         Assert.Equal(start + new Vector3(x, 0, z), Head.localPosition);

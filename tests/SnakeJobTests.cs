@@ -37,11 +37,9 @@ public class SnakeJobTests
     }
 
     [Fact]
-    public void ARStartSetsSixtyThenTheRateVuforiaRecommends()
+    public void ARStartSetsTheRateVuforiaRecommends()
     {
         Session snake = new Session("Snake");
-        Assert.Equal(60, Application.targetFrameRate);
-        snake.Run("wait 0.1");
         Assert.Equal(30, Application.targetFrameRate);
         Assert.Contains("Setting frame rate to 30fps", snake.Output);
     }
@@ -209,7 +207,7 @@ public class SnakeJobTests
     }
 
     [Fact]
-    public void RestartPlaysAgainOnTheSameGridAndTheGridChooserBuildsSevenBySeven()
+    public void RestartPlaysAgainOnTheSameGridAndSevenBySevenIsBuiltAndPlayed()
     {
         Session snake = new Session("Snake").Run(Session.PlayGrid5).Run("wait 4");
         SnakeMechanics mechanics = Root.GetComponent<SnakeMechanics>();
@@ -225,6 +223,11 @@ public class SnakeJobTests
         snake.Run("wait 0.1");
         Assert.Equal(49, mechanics.cubePartsParent.GetChild(0).childCount - 1);
         Assert.Equal(7, mechanics.cubePartsParent.GetChild(6).childCount - 2);
+
+        // Left along the tail's side, then up beside it: the game goes on.
+        snake.Run("look 0 0 -1.14", "wait 4.3", "look -0.57 -0.29 -1.14", "wait 2", "look -0.57 0 -1.14", "wait 1");
+        Assert.True(SnakeMechanics.gamePlaying);
+        Assert.Equal(new Vector3(-0.57f, 0.29f, -1.14f).ToString("F2"), mechanics.snake.position.ToString("F2"));
     }
 
     [Fact]
