@@ -443,7 +443,7 @@ namespace UnityEngine
         JoystickButton0
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
 
     public struct Touch
     {

@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
+        public Vector3 center { get; }
         public Vector3 size { get; set; } = Vector3.one;
 
         internal bool Usable
@@ -42,7 +42,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Transform transform => collider == null ? null : collider.transform;
     }
@@ -96,7 +95,7 @@ namespace UnityEngine
                     {
                         nearest = enter;
                         found = true;
-                        hitInfo = new RaycastHit { point = origin + unit * enter, distance = enter, collider = box };
+                        hitInfo = new RaycastHit { point = origin + unit * enter, collider = box };
                     }
                 }
             }
