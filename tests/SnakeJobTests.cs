@@ -77,7 +77,7 @@ public class SnakeJobTests
     [Fact]
     public void GridFiveBuildsTheCubeCountsDownAndStartsTheGameWithMusic()
     {
-        Session snake = new Session("Snake").Run("tap", "found", "wait 0.2", "look Button_Play", "wait 1.2", "look Grid_5", "wait 1.1", "look 0.8 0 -1.2");
+        Session snake = new Session("Snake").Run("tap", "found", "wait 0.2", "look Button_Play", "wait 1.2", "look Grid_5", "wait 1.1", "look 0 10 -1.2");
         SnakeMechanics mechanics = Root.GetComponent<SnakeMechanics>();
         Assert.Equal(18, mechanics.cubeParts.Count);
         Assert.Equal(25, mechanics.cubePartsParent.GetChild(0).childCount - 1);
@@ -93,6 +93,12 @@ public class SnakeJobTests
         Assert.True(SnakeMechanics.gamePlaying);
         Assert.True(Session.Find("Music").GetComponent<AudioSource>().isPlaying);
         Assert.Equal(0.9f, SnakeMechanics.gameLevel.movementSpeed);
+
+        // Play began with the camera looking past the cube: the snake steps on all the same.
+        Vector3 start = mechanics.snake.localPosition;
+        snake.Run("wait 1");
+        Assert.NotEqual(start, mechanics.snake.localPosition);
+        Assert.DoesNotContain("Exception", snake.Output);
     }
 
     /// <summary>Looks at the food every tenth of a second until the score reaches the count.</summary>
@@ -195,7 +201,9 @@ public class SnakeJobTests
         Assert.Equal("AC", Session.Find("Score_Name_1").GetComponent<Text>().text);
         Assert.Equal("1", Session.Find("Score_Value_1").GetComponent<Text>().text);
 
-        snake.Run("look Button_ScoresRestart", "wait 1.2", "look 0.8 0 -1.2", "wait 7");
+        snake.Run("look Button_ScoresRestart", "wait 1.2", "look 0.8 0 -1.2", "wait 4.4");
+        Assert.Equal(40, Root.GetComponent<SnakeMechanics>().tailPool.Count);
+        snake.Run("wait 2.6");
         Assert.NotNull(Session.Find("Menu_Keyboard"));
         snake.Run("look Key_Z", "wait 1.2", "look Key_OK", "wait 1.2");
         Assert.Equal("Z", Session.Find("Score_Name_2").GetComponent<Text>().text);

@@ -480,7 +480,7 @@ namespace Snake {
                 if( closestCubeBlock.block.gameObject == lastGazed ) {
                     dir = snake.localPosition - closestCubeBlock.block.localPosition;
                 }
-                else if( snake.localPosition == lastGazed.transform.localPosition ) {
+                else if( lastGazed != null && snake.localPosition == lastGazed.transform.localPosition ) {
                     passedTarget = true;
                 }
             }
@@ -1029,6 +1029,7 @@ namespace Snake {
                 tailsToSort.RemoveAll( x => x.name.Contains( "_Start" ) );
                 tailsToSort.ForEach( x => x.SetParent( tailPool_Parent ) );
                 tailsToSort.ForEach( x => x.localPosition = Vector3.zero );
+                tailPool.AddRange( tailsToSort );
             }
 
             snakeTail.RemoveAll( x => !x.name.Contains( "_Start" ) );
