@@ -140,11 +140,10 @@ public class ExternalSnake : MonoBehaviour
 
 			EatFood();
 
-			// Eaten food is parked far off the arena and hidden, then appended to the tail pool,
-			// so that object can later be taken as a tail block.
+			// Eaten food is parked far off the arena and hidden until the food pool hands it out
+			// again.
 			trigger.transform.position = foodPool_ResetPos;
 			trigger.gameObject.SetActive(false);
-			tailPool.Add(trigger.transform);
 		}
 		else if (trigger.gameObject.tag == "SnakeTail")
 		{
@@ -322,6 +321,7 @@ public class ExternalSnake : MonoBehaviour
 
 
 		//Spawn Food
+		UpdateArena();
 		SpawnFood();
 
 
@@ -379,7 +379,7 @@ public class ExternalSnake : MonoBehaviour
 
 		}
 
-		if (Input.GetKeyDown(KeyCode.Space))
+		if (Input.GetKeyDown(KeyCode.Space) && gameStart)
 		{
 			StartGame();
 		}
@@ -585,9 +585,9 @@ public class ExternalSnake : MonoBehaviour
 
 
 		//Update Tail
-		if (snake_Tail.Count > 0)
+		else if (snake_Tail.Count > 0)
 		{
-			// The last tail block jumps to the head's previous square and is moved to the front.
+			// Otherwise the last tail block jumps to the head's previous square and is moved to the front.
 			// This keeps the list ordered from the head backwards without moving every block.
 			snake_Tail.Last().block.position = snake_LastPos;
 			snake_Tail.Insert(0, snake_Tail.Last());
@@ -847,8 +847,9 @@ public class ExternalSnake : MonoBehaviour
 
 		EatFood_ScaleTween();
 
-		// The head counts as one segment, so the score is tail count plus one.
-		ui_Text_Score.text = "Tail Length:  " + (snake_Tail.Count + 1);
+		// The head counts as one segment, and the block just eaten joins the tail on the next
+		// move, so the score is tail count plus two.
+		ui_Text_Score.text = "Tail Length:  " + (snake_Tail.Count + 2);
 
 		SpawnFood();
 

@@ -194,7 +194,7 @@ public class ExternalSnake_Mechanics : MonoBehaviour
             ui_GameRestarterButton = null;
         }
         // Space starts the game directly, bypassing the gaze countdown.
-        if (Input.GetKeyDown(KeyCode.Space))
+        if (Input.GetKeyDown(KeyCode.Space) && gameStart)
         {
             snake.StartGame();
         }

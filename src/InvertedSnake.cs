@@ -133,15 +133,16 @@ public class InvertedSnake : MonoBehaviour
             sB.block.parent = arena.outerWorld;
             sB.block.rotation = snake_Head.block.rotation;
             sB.block.position = prevPos;
+            sB.block.gameObject.SetActive(true);
 
             snake_Tail.Insert(0, sB);
 
             tailPool.RemoveAt(0);
             hasEaten = false;
         }
-        // The last segment jumps to the head's previous spot and is moved to the front, so only
-        // one transform moves per step.
-        if(snake_Tail.Count > 0)
+        // Otherwise the last segment jumps to the head's previous spot and is moved to the front,
+        // so only one transform moves per step.
+        else if(snake_Tail.Count > 0)
         {
             snake_Tail.Last().block.position = prevPos;
             snake_Tail.Insert(0, snake_Tail.Last());
@@ -187,7 +188,7 @@ public class InvertedSnake : MonoBehaviour
             GridSpace temp = availableBlocks[Random.Range(0, availableBlocks.Count)];
 
             foodPool[0].parent = arena.outerWorld;
-            foodPool[0].localPosition = temp.block.position;
+            foodPool[0].position = temp.block.position;
             foodPool[0].rotation = snake_Head.block.rotation;
             foodPool[0].gameObject.SetActive(true);
             foodPool.RemoveAt(0);

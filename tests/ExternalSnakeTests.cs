@@ -54,6 +54,10 @@ public class ExternalSnakeTests
         Session spaced = new Session("ExternalSnake").Run("key Space");
         Assert.Contains("GAME STARTING", spaced.Output);
         Assert.NotNull(Session.Find("SnakeHead"));
+        // Space starts the game once, and again during play does nothing.
+        spaced.Run("wait 0.5", "key Space", "wait 0.5");
+        Assert.Single(spaced.Output.Split("GAME STARTING").Skip(1));
+        Assert.DoesNotContain("Exception", spaced.Output);
     }
 
     [Fact]
@@ -85,12 +89,14 @@ public class ExternalSnakeTests
         FeedNext(external);
         Assert.False(eaten.gameObject.activeSelf);
         Assert.NotSame(eaten, Snake.foodBlock);
-        Assert.Equal("Tail Length:  3", Snake.ui_Text_Score.text);
+        Assert.Equal("Tail Length:  4", Snake.ui_Text_Score.text);
+        Assert.DoesNotContain(Snake.tailPool, t => t == eaten);
         Assert.Equal(Color.green, platform.material.color);
         Assert.Equal(80, Session.Find("PS_FoodEat").GetComponent<ParticleSystem>().particleCount);
         external.Run("wait 0.9");
         Assert.Equal(3, Snake.snake_Tail.Count);
         List<GridSpace> occupied = Snake.arena.spaces.Where(s => s.occupied).ToList();
+        Assert.Equal(4, occupied.Count);
         Assert.All(Snake.snake_Tail.Select(t => t.block).Append(Head), b => Assert.Contains(occupied, s => Vector3.Distance(s.block.position, b.position) < 0.1f));
         Assert.DoesNotContain(occupied, s => Vector3.Distance(s.block.position, Snake.foodBlock.position) < 0.1f);
 

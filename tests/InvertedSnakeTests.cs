@@ -48,6 +48,12 @@ public class InvertedSnakeTests
         Assert.Equal(2, Snake.arena.spaces.Count(s => s.occupied));
         Assert.Contains(Snake.arena.spaces, s => s.occupied && Vector3.Distance(s.block.position, Snake.snake_Tail[0].block.position) < 0.1f);
         Assert.DoesNotContain(Snake.arena.spaces, s => s.occupied && Vector3.Distance(s.block.position, food.position) < 0.1f);
+
+        // A second meal adds a segment behind the head and leaves the first where it was.
+        food.position = Head.position + Snake.direction;
+        inverted.Run("wait 6");
+        Assert.Equal(2, Snake.snake_Tail.Count);
+        Assert.Equal(3, Snake.arena.spaces.Count(s => s.occupied));
     }
 
     [Fact]
