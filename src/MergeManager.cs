@@ -54,7 +54,7 @@ public class MergeManager : MonoBehaviour
         snakeGameRoot.transform.localRotation =  Quaternion.identity;
         gameStart = true;
         // Tracking events raised before this subscription were missed, so the current state is
-        // applied by hand. When the cube is not tracked, the game root is hidden.
+        // applied by hand. When the cube is not tracked, the game root is hidden until it is found.
         if (MergeMultiTarget.instance.isTracking)
         {
             OnTrackingFound();
@@ -75,6 +75,7 @@ public class MergeManager : MonoBehaviour
         // Orientation happens once per intro, because the flag is cleared here.
         if (gameStart)
         {
+            snakeGameRoot.SetActive(true);
             MelmeRa.CubeOrientation.OrientateToCamera(MergeMultiTarget.instance.transform, snakeGameRoot.transform);
             gameStart = false;
         }

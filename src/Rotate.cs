@@ -20,15 +20,15 @@ public class Rotate : MonoBehaviour
 	{
 		if (spinOnXAxis)
 		{
-			this.transform.Rotate(this.transform.right * speed);
+			this.transform.Rotate(Vector3.right * speed);
 		}
 		if (spinOnYAxis)
 		{
-			this.transform.Rotate(this.transform.up * speed);
+			this.transform.Rotate(Vector3.up * speed);
 		}
 		if (spinOnZAxis)
 		{
-			this.transform.Rotate(this.transform.forward * speed);
+			this.transform.Rotate(Vector3.forward * speed);
 		}
 	}
 }

@@ -19,15 +19,15 @@ public class RotateLocal : MonoBehaviour
     {
         if (spinOnXAxis)
         {
-            transform.Rotate(transform.right * speed);
+            transform.Rotate(Vector3.right * speed);
         }
         if (spinOnYAxis)
         {
-            transform.Rotate(transform.up * speed);
+            transform.Rotate(Vector3.up * speed);
         }
         if (spinOnZAxis)
         {
-            transform.Rotate(transform.forward * speed);
+            transform.Rotate(Vector3.forward * speed);
         }
     }
 }

@@ -17,7 +17,10 @@ public class SnakeJobTests
         Quaternion start = Session.Find("Logo").transform.rotation;
         about.Run("wait 1");
         Assert.NotEqual(start, Session.Find("Logo").transform.rotation);
-        Assert.NotEqual(Quaternion.identity, Session.Find("LogoRing").transform.localRotation);
+        Quaternion ring = Session.Find("LogoRing").transform.localRotation;
+        Assert.NotEqual(Quaternion.identity, ring);
+        // The ring turns about its own z axis only, while the logo turns it about y.
+        Assert.Equal(Vector3.forward.ToString("F3"), (ring * Vector3.forward).ToString("F3"));
 
         about.Run("key Return");
         Assert.Equal("Vuforia-2-Loading", SceneManager.GetActiveScene().name);
