@@ -114,7 +114,9 @@ namespace Snake
 
         void PlusOne_TweenUp()
         {
-            plusOne.localScale = Vector3.zero;
+            // An earlier marker's tweens are killed first, so their completion cannot cut this one
+            // short.
+            PlusOne_Reset();
 
             // FastBeyond360 keeps the full 1400 degrees instead of the shortest turn.
             plusOne_RotationTweener = plusOne.DOLocalRotate(plusOne_RotateAmount, 1.6f, RotateMode.FastBeyond360).SetEase(Ease.OutQuad);

@@ -800,8 +800,8 @@ namespace Snake {
                 StopCoroutine( snakeScale_Routine );
             }
 
-            EnableEdgeBarriers( false );
             EnableConductors( false );
+            EnableEdgeBarriers( false );
             StopAllCoroutines();
             Messenger.SystemMessenger.Send<ISnake_Environment_MessageTarget>( new BaseEventData( EventSystem.current ), ( x, y ) => {
                 x.SnakeEvent( SnakeEventType.Kill );

@@ -87,6 +87,12 @@ namespace UnityEngine
             replacementShader = shader;
             this.replacementTag = replacementTag;
         }
+
+        public void ResetReplacementShader()
+        {
+            replacementShader = null;
+            replacementTag = null;
+        }
     }
 
     public class AudioClip : Object
