@@ -10,9 +10,9 @@ public class ExternalSnakeTests
     static ExternalSnake Snake => Session.Find("SnakeHead").GetComponent<ExternalSnake>();
     static Transform Head => Snake.snake_Head.block;
 
-    /// <summary>The cube found, the instructions shown, GameStarter looked at until the game starts.</summary>
-    static Session Started(params string[] before) =>
-        new Session("ExternalSnake").Run(before).Run("found", "wait 1.5", "look GameStarter", "wait 3.1");
+    /// <summary>From (6, 0, 0): the cube found, the instructions shown, GameStarter looked at until the game starts.</summary>
+    static Session Started(int seed = 0) =>
+        new Session("ExternalSnake", seed: seed).Run("camera 6 0 0", "found", "wait 1.5", "look GameStarter", "wait 3.1");
 
     /// <summary>Puts the food on the cell the head steps to next, and waits for that step.</summary>
     static void FeedNext(Session session)
@@ -63,7 +63,7 @@ public class ExternalSnakeTests
     [Fact]
     public void TheSnakeStepsOnATimerTurnsTowardTheFacesLookedAtAndCrossesEdges()
     {
-        Session external = Started("camera 6 0 0");
+        Session external = Started();
         Vector3 start = Head.localPosition;
         external.Run("wait 0.8");
         Assert.Equal(start + new Vector3(-0.2501f, 0, 0), Head.localPosition);
@@ -82,8 +82,10 @@ public class ExternalSnakeTests
     [Fact]
     public void EatingGrowsTheTailSpeedsUpChangesThePlatformColourAndRespawnsFood()
     {
-        Session external = Started("camera 6 0 0");
+        // With this seed the first food would land on the snake if its cells were not marked first.
+        Session external = Started(seed: 62);
         Transform eaten = Snake.foodBlock;
+        Assert.DoesNotContain(Snake.snake_Tail.Select(t => t.block).Append(Head), b => Vector3.Distance(b.position, eaten.position) < 0.1f);
         Renderer platform = Session.Find("CubePlatform").GetComponent<Renderer>();
         Assert.Equal(Color.cyan, platform.material.color);
         FeedNext(external);
@@ -119,7 +121,7 @@ public class ExternalSnakeTests
     [Fact]
     public void BitingTheTailEndsTheGameAndTheRestartButtonReloadsTheScene()
     {
-        Session external = Started("camera 6 0 0");
+        Session external = Started();
         Snake.snake_Tail[0].block.position = Head.position + Snake.current_Direction;
         external.Run("wait 0.8");
         Assert.Contains("GAME OVER!", external.Output);
@@ -141,7 +143,7 @@ public class ExternalSnakeTests
     [Fact]
     public void LosingTheCubeFreezesTheSnakeUntilItIsFound()
     {
-        Session external = Started("camera 6 0 0").Run("lost");
+        Session external = Started().Run("lost");
         Vector3 frozen = Head.localPosition;
         external.Run("wait 2");
         Assert.Equal(frozen, Head.localPosition);
