@@ -127,7 +127,8 @@ public static class ExternalSnakeScene
         }
         head.SetActive(false);
         snake.tailPool_Parent = Make.Object("TailPool", cube.transform, new Vector3(50, 0, 0)).transform;
-        for (int i = 1; i <= 30; i++) Block("TailBlock_" + i, snake.tailPool_Parent, Vector3.zero, "SnakeTail", true);
+        // A block for every cell that the head and the starting tail leave free: each meal takes one.
+        for (int i = 1; i <= 6 * 64 - 3; i++) Block("TailBlock_" + i, snake.tailPool_Parent, Vector3.zero, "SnakeTail", true);
         snake.foodPool_Parent = Make.Object("FoodPool", cube.transform, new Vector3(60, 0, 0)).transform;
         for (int i = 1; i <= 5; i++) Block("Food_" + i, snake.foodPool_Parent, Vector3.zero, "SnakeFood", true);
 
