@@ -587,8 +587,8 @@ public class ExternalSnake : MonoBehaviour
 		//Update Tail
 		else if (snake_Tail.Count > 0)
 		{
-			// Otherwise the last tail block jumps to the head's previous square and is moved to the front.
-			// This keeps the list ordered from the head backwards without moving every block.
+			// Otherwise the last tail block jumps to the head's previous square and is moved to the
+			// front. This keeps the list ordered from the head backwards without moving every block.
 			snake_Tail.Last().block.position = snake_LastPos;
 			snake_Tail.Insert(0, snake_Tail.Last());
 			snake_Tail.RemoveAt(snake_Tail.Count - 1);
