@@ -312,7 +312,7 @@ namespace Snake {
                     // Conductors within 0.05 of one already kept are treated as duplicates where
                     // two edges meet. Every conductor is hidden first, and then only one per
                     // position is shown again.
-                    bool hasDuplicate = foundConductors.Exists( x => Vector3.Distance( conductor.position, x.position ) < .05f );
+                    bool hasDuplicate = foundConductors.Exists( x => Vector3.Distance( conductor.position, x.position ) < minimumDistance );
                     if( !hasDuplicate ) {
                         foundConductors.Add( conductor );
                     }
@@ -405,11 +405,9 @@ namespace Snake {
             // was found.
             float distanceToFace = cubeBlocks_NearestToSnake.Min( x => Vector3.Distance( x.block.position, arCamera.position ) );
             closestCubeBlock = cubeBlocks_NearestToSnake.Find( x => Vector3.Distance( x.block.position, arCamera.position ) == distanceToFace );
-            float closestDistanceToFace = distanceToFace;
             cubeBlocks_NearestToSnake.Remove( closestCubeBlock );
             distanceToFace = cubeBlocks_NearestToSnake.Min( x => Vector3.Distance( x.block.position, arCamera.position ) );
             secondCubeBlock = cubeBlocks_NearestToSnake.Find( x => Vector3.Distance( x.block.position, arCamera.position ) == distanceToFace );
-            float closestDistanceToFace2 = distanceToFace;
         }
 
         private void ResetCubeMethods() {
@@ -596,11 +594,11 @@ namespace Snake {
                     // A block counts as occupied when food, any tail segment or the head lies
                     // within one grid step of its centre. Portals are counted only while they are
                     // enabled.
-                    block.isOccupied = ( foodD < gameLevel.movementAmount || tailD < gameLevel.movementAmount || headD < gameLevel.movementAmount ) ? true : false;
+                    block.isOccupied = ( foodD < gameLevel.movementAmount || tailD < gameLevel.movementAmount || headD < gameLevel.movementAmount );
 
                     if( !block.isOccupied && portalsEnabled ) {
                         //find portals
-                        block.isOccupied = ( portal01D < gameLevel.movementAmount || portal02D < gameLevel.movementAmount ) ? true : false;
+                        block.isOccupied = ( portal01D < gameLevel.movementAmount || portal02D < gameLevel.movementAmount );
                     }
                 }
             }
@@ -608,10 +606,10 @@ namespace Snake {
 
         private CubeBlock FindBlock( Transform blockToFind ) {
             CubeBlock block = null;
-            foreach( CubePart ac in cubeParts ) {
-                foreach( CubeBlock ab in ac.blocks ) {
-                    if( ab.block == blockToFind ) {
-                        block = ab;
+            foreach( CubePart cubePart in cubeParts ) {
+                foreach( CubeBlock cubeBlock in cubePart.blocks ) {
+                    if( cubeBlock.block == blockToFind ) {
+                        block = cubeBlock;
                     }
                 }
             }
@@ -620,13 +618,13 @@ namespace Snake {
 
         private CubeBlock FindBlockClosestToPoint( Vector3 point ) {
             CubeBlock block = null;
-            float d = 9999999f;
+            float minDistance = 9999999f;
             foreach( CubePart cubePart in GetActiveCubeParts() ) {
-                foreach( CubeBlock ab in cubePart.blocks ) {
-                    float t = Vector3.Distance( ab.block.localPosition, point );
-                    if( t < d ) {
-                        d = t;
-                        block = ab;
+                foreach( CubeBlock cubeBlock in cubePart.blocks ) {
+                    float d = Vector3.Distance( cubeBlock.block.localPosition, point );
+                    if( d < minDistance ) {
+                        minDistance = d;
+                        block = cubeBlock;
                     }
                 }
             }
@@ -642,9 +640,8 @@ namespace Snake {
         }
 
         public static List<CubePart> GetActiveCubeParts() {
-            // FindAll already returns a new list, so callers can remove entries without changing
-            // cubeParts.
-            return _instance.cubeParts.FindAll( x => x.active ).ToList();
+            // FindAll returns a new list, so callers can remove entries without changing cubeParts.
+            return _instance.cubeParts.FindAll( x => x.active );
         }
 
         public static List<CubeBlock> GetUnoccupiedFaceBlocks() {
@@ -837,7 +834,7 @@ namespace Snake {
         }
 
         public void GameEnded() {
-            gameEnvironment.transform.localRotation = Quaternion.identity;
+            gameEnvironment.localRotation = Quaternion.identity;
             SnakeAnalytics.ReportGameEnd( SnakeMechanics.score );
             if( CheckIfHighScore() ) {
                 Messenger.SystemMessenger.Send<IUI_Menu_MessageTarget>( new BaseEventData( EventSystem.current ), ( x, y ) => {
@@ -940,9 +937,7 @@ namespace Snake {
 
         public bool CheckIfHighScore() {
             bool isHighscore = false;
-            string currentName = PlayerPrefs.GetString( "PlayerName" );
 
-            List<string> scoreNames = GetScoreNameList();
             List<int> scores = GetScoresList();
 
             // While fewer than five scores are saved, any score qualifies. After that, it must
@@ -1096,7 +1091,7 @@ namespace Snake {
             movementAmount = blockSize;
 
             //seed the new grid
-            Vector3 parent_Offset = new Vector3( blockSize, blockSize, blockSize );
+            Vector3 blockScale = new Vector3( blockSize, blockSize, blockSize );
 
             List<GameObject> gridBlocksToDestroy = new List<GameObject>();
             foreach( Transform cubeFace in cubePartsParent ) {
@@ -1133,7 +1128,7 @@ namespace Snake {
                             GameObject cubeBlock = GameObject.Instantiate( gridCubePrefab, Vector3.zero, Quaternion.identity );
                             cubeBlock.transform.SetParent( cubePart.parent );
                             cubeBlock.transform.localEulerAngles = Vector3.zero;
-                            cubeBlock.transform.localScale = parent_Offset;
+                            cubeBlock.transform.localScale = blockScale;
                             // melmeRaHalfWidth is -1, so the first centre sits at -1 + half a
                             // cell. With 4 cells the centres fall at -0.75, -0.25, 0.25 and 0.75.
                             float blockCentroidOffset = melmeRaHalfWidth + blockSizeHalf;
@@ -1145,22 +1140,22 @@ namespace Snake {
                             platformBlock.name = "PlatformCube";
 
                             Vector3 locationPos = Vector3.zero;
-                            Vector3 locationPosNw = Vector3.zero;
+                            Vector3 platformLocationPos = Vector3.zero;
 
                             if( zPlus || zMinus ) {
                                 float depthOffset = cubePart.locator.localPosition.z < 0 ? -blockSizeStep : blockSizeStep;
                                 locationPos = new Vector3( blockCentroidOffset + x * blockSize, blockCentroidOffset + y * blockSize, depthOffset );
-                                locationPosNw = new Vector3( blockCentroidOffset + x * blockSize, blockCentroidOffset + y * blockSize, depthOffset + ( zMinus ? blockSizeOffset : -blockSizeOffset ) );
+                                platformLocationPos = new Vector3( blockCentroidOffset + x * blockSize, blockCentroidOffset + y * blockSize, depthOffset + ( zMinus ? blockSizeOffset : -blockSizeOffset ) );
                             }
                             else if( yPlus || yMinus ) {
                                 float depthOffset = cubePart.locator.localPosition.y < 0 ? -blockSizeStep : blockSizeStep;
                                 locationPos = new Vector3( blockCentroidOffset + x * blockSize, depthOffset, blockCentroidOffset + y * blockSize );
-                                locationPosNw = new Vector3( blockCentroidOffset + x * blockSize, depthOffset + ( yMinus ? blockSizeOffset : -blockSizeOffset ), blockCentroidOffset + y * blockSize );
+                                platformLocationPos = new Vector3( blockCentroidOffset + x * blockSize, depthOffset + ( yMinus ? blockSizeOffset : -blockSizeOffset ), blockCentroidOffset + y * blockSize );
                             }
                             if( xPlus || xMinus ) {
                                 float depthOffset = cubePart.locator.localPosition.x < 0 ? -blockSizeStep : blockSizeStep;
                                 locationPos = new Vector3( depthOffset, blockCentroidOffset + x * blockSize, blockCentroidOffset + y * blockSize );
-                                locationPosNw = new Vector3( depthOffset + ( xMinus ? blockSizeOffset : -blockSizeOffset ), blockCentroidOffset + x * blockSize, blockCentroidOffset + y * blockSize );
+                                platformLocationPos = new Vector3( depthOffset + ( xMinus ? blockSizeOffset : -blockSizeOffset ), blockCentroidOffset + x * blockSize, blockCentroidOffset + y * blockSize );
                             }
                             //setup the mesh block
                             cubeBlock.transform.localPosition = locationPos;
@@ -1168,7 +1163,7 @@ namespace Snake {
                             cubeBlock.name = "CubeBlock_Row00" + ( x + 1 ) + "_Column00" + ( y + 1 );
 
                             //setup the platform block
-                            platformBlock.transform.localPosition = locationPosNw;
+                            platformBlock.transform.localPosition = platformLocationPos;
                             if( !CheckPlatformBlockLocation( platformBlock.transform ) ) {
                                 PlatformBlock pFBlock = new PlatformBlock( platformBlock.transform, platformBlock.GetComponent<MeshRenderer>() );
                                 PlatformPart platformPart = platformParts.Find( z => z.partID == cubePart.partID );
@@ -1202,7 +1197,7 @@ namespace Snake {
                         cubeEdgeBlock.transform.SetParent( cubePart.locator );
                         cubeEdgeBlock.transform.localEulerAngles = Vector3.zero;
                         cubeEdgeBlock.transform.localPosition = Vector3.zero;
-                        cubeEdgeBlock.transform.localScale = parent_Offset;
+                        cubeEdgeBlock.transform.localScale = blockScale;
                         Vector3 locationPos = Vector3.zero;
 
                         //down/up and left/right set
@@ -1256,7 +1251,7 @@ namespace Snake {
             }
         }
 
-        private void Platform_IncreaseItensity( float intensityDivider ) {
+        private void Platform_IncreaseIntensity( float intensityDivider ) {
             platformParts.ForEach( x => x.blocks.ForEach( y => y.TweenEmission( intensityDivider ) ) );
         }
 
@@ -1345,7 +1340,7 @@ namespace Snake {
                 CubeArrowManager.instance.ActivateCorrectCubeArrow();
             }
             if( Input.GetKeyDown( KeyCode.I ) ) {
-                Platform_IncreaseItensity( UnityEngine.Random.Range( 1, 20 ) );
+                Platform_IncreaseIntensity( UnityEngine.Random.Range( 1, 20 ) );
             }
 
             // The component follows the tracked target's position every frame, even when no game
@@ -1421,13 +1416,13 @@ namespace Snake {
         private void GrowSnake() {
             // Takes a pool segment and puts it in the second-last slot of the tail, at the last
             // segment's position, so the last segment stays at the end.
-            Transform newSnake = tailPool[0];
-            newSnake.SetParent( gameEnvironment );
-            newSnake.localEulerAngles = Vector3.zero;
-            newSnake.localPosition = snakeTail[snakeTail.Count - 1].localPosition;
+            Transform newTailSegment = tailPool[0];
+            newTailSegment.SetParent( gameEnvironment );
+            newTailSegment.localEulerAngles = Vector3.zero;
+            newTailSegment.localPosition = snakeTail[snakeTail.Count - 1].localPosition;
             tailPool.RemoveAt( 0 );
 
-            snakeTail.Insert( snakeTail.Count - 1, newSnake );
+            snakeTail.Insert( snakeTail.Count - 1, newTailSegment );
         }
 
         public void FoodSetup() {
