@@ -107,7 +107,7 @@ namespace Snake
 
             boxCollider = block.GetComponent<BoxCollider>();
             // Edge blocks get trigger colliders and face blocks get solid ones.
-            boxCollider.isTrigger = isEdge ? true : false;
+            boxCollider.isTrigger = isEdge;
         }
     }
 

@@ -61,15 +61,15 @@ namespace Snake
             List<CubeBlock> availableBlocks = SnakeMechanics.GetUnoccupiedFaceBlocks();
             // Random.Range with an int upper bound excludes it; an empty list makes this index
             // throw.
-            CubeBlock temp = availableBlocks[Random.Range(0, availableBlocks.Count)];
+            CubeBlock foodCubeBlock = availableBlocks[Random.Range(0, availableBlocks.Count)];
             // Marked occupied at once so a later spawn cannot reuse the block.
-            temp.isOccupied = true;
-            CubePart temp2 = SnakeMechanics.GetClosestCubePart(temp.block.localPosition);
+            foodCubeBlock.isOccupied = true;
+            CubePart foodCubePart = SnakeMechanics.GetClosestCubePart(foodCubeBlock.block.localPosition);
 
             foodPool[0].block.parent = SnakeMechanics.gameEnvironment;
-            foodPool[0].block.localPosition = temp.block.localPosition;
+            foodPool[0].block.localPosition = foodCubeBlock.block.localPosition;
             // Falls back to identity when no cube part is found.
-            foodPool[0].block.rotation = temp2 != null ? temp2.locator.rotation : Quaternion.identity;
+            foodPool[0].block.rotation = foodCubePart != null ? foodCubePart.locator.rotation : Quaternion.identity;
 
             BlobShadowManager.instance.PlaceBlobShadow(foodPool[0].block);
 
