@@ -450,7 +450,7 @@ public class ExternalSnake : MonoBehaviour
 		yield return new WaitForSeconds(3);
 
 		//Clearing Snake
-		snake_Head.block.gameObject.transform.localScale = Vector3.zero;
+		snake_Head.block.localScale = Vector3.zero;
 
 	
 
@@ -468,9 +468,7 @@ public class ExternalSnake : MonoBehaviour
 		current_ClosestBlock01 = faceBlocks[0];
 		current_ClosestBlock02 = faceBlocks[1];
 
-		float snakeToFaceBlockMin = 0;
-
-		snakeToFaceBlockMin = faceBlocks.Min(x => Vector3.Distance(snake_Head.block.position, x.block.position));
+		float snakeToFaceBlockMin = faceBlocks.Min(x => Vector3.Distance(snake_Head.block.position, x.block.position));
 
 		// This reuses the same distance expression as the Min above, so exact float equality finds
 		// the block that produced the minimum.
@@ -497,7 +495,6 @@ public class ExternalSnake : MonoBehaviour
 		if (current_ClosestBlock01.holoCubePartType == current_CubePart.holoCubePartType ||
 			current_ClosestBlock02.holoCubePartType == current_CubePart.holoCubePartType)
 		{
-			float snakeHeadToCurrentCoordinate = 0f;
 			Vector3 snake_FollowingCoord;
 			// The previous square is worked out from the snapped position minus the current step,
 			// not read from the tail.

@@ -45,7 +45,7 @@ public class ExternalSnake_Mechanics : MonoBehaviour
 
     private void Start()
     {
-        timerCurrent = 3;
+        timerCurrent = timerMax;
         MergeMultiTarget.instance.OnTrackingFound += delegate { SetupInstructions(true); };
     }
 
@@ -68,13 +68,13 @@ public class ExternalSnake_Mechanics : MonoBehaviour
             float minDist = 999999;
             FaceBlock bestFace = null;
 
-            foreach (FaceBlock fB in faceBlocks)
+            foreach (FaceBlock faceBlock in faceBlocks)
             {
-                float tempDist = Vector3.Distance(arCamera.transform.position, fB.transform.position);
-                if (tempDist < minDist)
+                float distance = Vector3.Distance(arCamera.transform.position, faceBlock.transform.position);
+                if (distance < minDist)
                 {
-                    bestFace = fB;
-                    minDist = tempDist;
+                    bestFace = faceBlock;
+                    minDist = distance;
                 }
             }
             // Parenting to the block first copies its pose, then reparenting to the face's parent
@@ -115,9 +115,8 @@ public class ExternalSnake_Mechanics : MonoBehaviour
         {
             if (rayHit.transform.name == "GameStarter")
             {
-                // Multiplying then dividing by 60 leaves plain seconds; from 3, RoundToInt shows
-                // 3, 2, 1, 0.
-                timerCurrent -= Time.deltaTime * 60 / 60;
+                // Counts down in seconds; from 3, RoundToInt shows 3, 2, 1, 0.
+                timerCurrent -= Time.deltaTime;
                 ui_StartGameCounter.text = Mathf.RoundToInt(timerCurrent).ToString();
                 ui_StartButton.color = ui_StartButton_ActiveColour;
                 if (timerCurrent <= 0)
@@ -131,7 +130,7 @@ public class ExternalSnake_Mechanics : MonoBehaviour
                     // Disabling this component and its object stops further raycasts, so StartGame
                     // runs only once by gaze.
                     enabled = false;
-                    transform.gameObject.SetActive(false);
+                    gameObject.SetActive(false);
                 }
             }
             else if (rayHit.transform.name == "IMAGE_RestartButton")
@@ -148,7 +147,7 @@ public class ExternalSnake_Mechanics : MonoBehaviour
                     ui_GameRestarterButton = rayHit.transform.GetComponentInChildren<Image>();
 
                 }
-                timerCurrent -= Time.deltaTime * 60 / 60;
+                timerCurrent -= Time.deltaTime;
                 ui_GameRestarterText.text = Mathf.RoundToInt(timerCurrent).ToString();
                 ui_GameRestarterButton.color = ui_StartButton_ActiveColour;
                 if (timerCurrent <= 0)

@@ -128,14 +128,14 @@ public class InvertedSnake : MonoBehaviour
         // A new segment takes the head's old spot, so the tail grows by one without moving.
         if (hasEaten)
         {
-            SnakeBlock sB = new SnakeBlock();
-            sB.block = tailPool[0];
-            sB.block.parent = arena.outerWorld;
-            sB.block.rotation = snake_Head.block.rotation;
-            sB.block.position = prevPos;
-            sB.block.gameObject.SetActive(true);
+            SnakeBlock newTailBlock = new SnakeBlock();
+            newTailBlock.block = tailPool[0];
+            newTailBlock.block.parent = arena.outerWorld;
+            newTailBlock.block.rotation = snake_Head.block.rotation;
+            newTailBlock.block.position = prevPos;
+            newTailBlock.block.gameObject.SetActive(true);
 
-            snake_Tail.Insert(0, sB);
+            snake_Tail.Insert(0, newTailBlock);
 
             tailPool.RemoveAt(0);
             hasEaten = false;
@@ -170,9 +170,9 @@ public class InvertedSnake : MonoBehaviour
         {
             return;
         }
-        foreach (SnakeBlock s in snake_Tail)
+        foreach (SnakeBlock snakeBlock in snake_Tail)
         {
-            arena.spaces.Find(x => Vector3.Distance(x.block.position, s.block.position) < 0.1f).occupied = true;
+            arena.spaces.Find(x => Vector3.Distance(x.block.position, snakeBlock.block.position) < 0.1f).occupied = true;
         }
 
         Debug.Log(arena.spaces.Where(x => x.occupied).Count());
@@ -185,10 +185,10 @@ public class InvertedSnake : MonoBehaviour
         List<GridSpace> availableBlocks = arena.spaces.Where(x => !x.occupied).ToList();
         if (availableBlocks.Count > 0 && foodPool.Count > 0)
         {
-            GridSpace temp = availableBlocks[Random.Range(0, availableBlocks.Count)];
+            GridSpace selectedFreeSpace = availableBlocks[Random.Range(0, availableBlocks.Count)];
 
             foodPool[0].parent = arena.outerWorld;
-            foodPool[0].position = temp.block.position;
+            foodPool[0].position = selectedFreeSpace.block.position;
             foodPool[0].rotation = snake_Head.block.rotation;
             foodPool[0].gameObject.SetActive(true);
             foodPool.RemoveAt(0);
