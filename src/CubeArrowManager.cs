@@ -95,18 +95,18 @@ public class CubeArrowManager : MonoBehaviour
     MeshRenderer CheckForCorrectCubeArrow()
     {
         MeshRenderer arrowMesh = new MeshRenderer();
-        float distance = 100000f;
-        float dotProduct = 0;
+        float lowestScore = 100000f;
+        float score = 0;
         foreach (MeshRenderer arrow in cubeArrows)
         {
 
             float newDot = Vector3.Dot
             (GetActiveSnakeArrowIndicatorTransform().position -snakeHead.position, arrow.transform.up);
-            dotProduct = 1-newDot;
-            if (dotProduct < distance)
+            score = 1-newDot;
+            if (score < lowestScore)
             {
                 arrowMesh = arrow;
-                distance = dotProduct;
+                lowestScore = score;
             }
         }
 
@@ -129,14 +129,13 @@ public class CubeArrowManager : MonoBehaviour
     {
         MeshRenderer arrowMesh = new MeshRenderer();
         float distance = 100000f;
-        float dotProduct = 0;
         foreach (MeshRenderer arrow in cubeArrows)
         {
-            float newDot = Vector3.Distance(Camera.main.transform.position, arrow.transform.position);
-            if (newDot < distance)
+            float newDistance = Vector3.Distance(Camera.main.transform.position, arrow.transform.position);
+            if (newDistance < distance)
             {
                 arrowMesh = arrow;
-                distance = newDot;
+                distance = newDistance;
             }
         }
 

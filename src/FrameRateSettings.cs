@@ -28,11 +28,11 @@ public class FrameRateSettings : MonoBehaviour
     void OnVuforiaStarted()
     {
         int currentTarget = Application.targetFrameRate;
-        int recomendedTarget = VuforiaRenderer.Instance.GetRecommendedFps(VuforiaRenderer.FpsHint.NONE); // 30 or 60fps
-        if (currentTarget != recomendedTarget)
+        int recommendedTarget = VuforiaRenderer.Instance.GetRecommendedFps(VuforiaRenderer.FpsHint.NONE); // 30 or 60fps
+        if (currentTarget != recommendedTarget)
         {
-            Debug.Log("Setting frame rate to " + recomendedTarget + "fps");
-            Application.targetFrameRate = recomendedTarget;
+            Debug.Log("Setting frame rate to " + recommendedTarget + "fps");
+            Application.targetFrameRate = recommendedTarget;
         }
     }    
 

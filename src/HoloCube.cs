@@ -61,7 +61,6 @@ public class HoloCube : MonoBehaviour
         direction = new Vector3(x, y, z);
 
         Vector3 dir;
-        dir = new Vector3();
 
         // Directions not in a table keep the last matched value, so the snake holds course at
         // ambiguous angles.

@@ -22,9 +22,9 @@ namespace Messenger
         /// </summary>
         public static void Send<T>(BaseEventData Data, ExecuteEvents.EventFunction<T> functor) where T : ISystemMessageTarget
         {
-            foreach (var KVP in Targets)
-                if (ExecuteEvents.CanHandleEvent<T>(KVP))
-                    ExecuteEvents.Execute<T>(KVP, Data, functor);
+            foreach (var target in Targets)
+                if (ExecuteEvents.CanHandleEvent<T>(target))
+                    ExecuteEvents.Execute<T>(target, Data, functor);
         }
     }
 }
