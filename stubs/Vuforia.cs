@@ -49,7 +49,7 @@ namespace Vuforia
         public static VuforiaRenderer Instance { get; } = new VuforiaRenderer();
 
         /// <summary>The device's recommended frame rate.</summary>
-        public static int RecommendedFps = 30;
+        const int RecommendedFps = 30;
 
         public int GetRecommendedFps(FpsHint flags) => RecommendedFps;
     }
